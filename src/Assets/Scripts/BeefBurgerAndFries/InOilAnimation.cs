@@ -1,0 +1,21 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class InOilAnimation : MonoBehaviour {
+
+    public Sequence wingOil;
+	private void OnEnable() {
+        wingOil = DOTween.Sequence();
+        wingOil.SetDelay(Random.Range(0,0.3f));
+        wingOil.Append(gameObject.transform.DOBlendableLocalMoveBy(new Vector3(0,5,0),0.5f));
+        wingOil.Append(gameObject.transform.DOBlendableLocalMoveBy(new Vector3(0,-5,0),0.5f));
+
+        wingOil.Insert(Random.Range(0,0.3f),gameObject.transform.DOBlendableLocalMoveBy(new Vector3(3,0,0),0.5f));
+        wingOil.Insert(Random.Range(0.4f,0.6f),gameObject.transform.DOBlendableLocalMoveBy(new Vector3(-3,0,0),0.5f));
+        wingOil.SetLoops(-1);
+	}
+
+    void FixedUpdate() {
+        transform.localPosition = new Vector3(Mathf.Clamp(transform.localPosition.x,-80,120),Mathf.Clamp(transform.localPosition.y,-25,35),0);
+    }
+}

@@ -1,0 +1,13 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class StepStart : MonoBehaviour
+{
+    [SerializeField] GameObject startObj;
+    // Start is called before the first frame update
+    void Start()
+    {
+        startObj.GetComponent<BunControl>().state = 1;
+    }
+}
