@@ -111,4 +111,13 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
+
+    public enum RuntimeInitializeLoadType { BeforeSceneLoad }
+
+    // The engine calls such a static method once as the game starts, before its first scene loads.
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
+    {
+        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
+    }
 }

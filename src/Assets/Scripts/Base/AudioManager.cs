@@ -18,6 +18,13 @@ public class AudioManager : MonoBehaviour
         }
     }
 
+    // 遊戲一開始就建立，讓第一個場景讀到已存的音效設定
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+    static void CreateOnStart()
+    {
+        AudioManager manager = instance;
+    }
+
     AudioSource shortClipSource;
     AudioSource bgmSource;
     Dictionary<string, AudioSource> longClipSources = new Dictionary<string, AudioSource>();
