@@ -145,6 +145,31 @@ public class MenuTests : Host
         NoErrors();
     }
 
+    [Fact]
+    public void LongClipsAndMusicFollowTheirRules()
+    {
+        PlayerPrefs.SetInt("bgmKey", 1);
+        var root = Root();
+        var bgm = Add<PlayBgm>(Make("music", root), "bgmClip", "bgm");
+        root.SetActive(true);
+        Engine.Frame();
+        Assert.False(Played("bgm"));
+
+        var audio = AudioManager.instance;
+        audio.PlayLongClip("spoon_mix", true);
+        audio.PlayLongClip("spoon_mix", true);
+        Assert.Single(Engine.Logs, l => l.StartsWith("audio: plays spoon_mix"));
+        audio.PlayBGM("bgm");
+        audio.PlayBGM("end");
+        Assert.Null(Source("bgm"));
+        Assert.True(Source("end").isPlaying && Source("end").loop);
+        audio.soundOn = false;
+        Assert.False(Source("spoon_mix").isPlaying);
+        audio.PlayLongClip("spoon_mix", true);
+        Assert.False(Source("spoon_mix").isPlaying);
+        NoErrors();
+    }
+
     static AudioSource Source(string clip) =>
         System.Array.Find(AudioManager.instance.GetComponentsInChildren<AudioSource>(), s => s.clip != null && s.clip.name == clip);
 }
