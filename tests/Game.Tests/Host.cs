@@ -37,6 +37,42 @@ public abstract class Host
         return c;
     }
 
+    protected static GameObject Box(string name, GameObject parent, float x, float y, float width, float height) =>
+        Add<BoxCollider2D>(Make(name, parent, x, y, width, height)).gameObject;
+
+    protected static GameObject Off(string name, GameObject parent, float x = 0, float y = 0)
+    {
+        var go = Make(name, parent, x, y);
+        go.SetActive(false);
+        return go;
+    }
+
+    // A draggable piece: a collider, an EventTrigger, and child 0 its hint.
+    protected static GameObject Piece(string name, GameObject parent, float x, float y, float width, float height)
+    {
+        var go = Add<EventTrigger>(Box(name, parent, x, y, width, height)).gameObject;
+        Make("hint", go);
+        return go;
+    }
+
+    // A kitchen's hint finger, next-scene button and success particle, hidden at first.
+    protected GameObject finger, next, success;
+
+    protected GameObject Ends(GameObject root)
+    {
+        (finger, next, success) = (Off("finger", root), Off("next", root), Off("success", root));
+        return root;
+    }
+
+    // A kitchen's end: the success particle and clip, then the next-scene button 2 s later.
+    protected void Succeeds()
+    {
+        Assert.True(Played("success") && success.activeSelf);
+        Assert.False(next.activeSelf);
+        Engine.Run(2.1f);
+        Assert.True(next.activeSelf);
+    }
+
     protected static Sprite Load(string path) => Resources.Load<Sprite>(path);
 
     // Press on the handle (the object carrying the EventTrigger, the script's own by default).

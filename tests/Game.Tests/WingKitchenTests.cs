@@ -7,40 +7,12 @@ using Xunit;
 // Jobs 7 (coat the wings), 8 (fry the wings), 9 (mix the eggs).
 public class WingKitchenTests : Host
 {
-    GameObject finger, next, success;
-
-    static GameObject Box(string name, GameObject parent, float x, float y, float w, float h) =>
-        Add<BoxCollider2D>(Make(name, parent, x, y, w, h)).gameObject;
-
-    static GameObject Off(string name, GameObject parent)
-    {
-        var go = Make(name, parent);
-        go.SetActive(false);
-        return go;
-    }
-
     static Image Img(string name, GameObject parent, float alpha = 1, Sprite sprite = null)
     {
         var image = Add<Image>(Make(name, parent));
         image.color = new Color(1, 1, 1, alpha);
         image.sprite = sprite;
         return image;
-    }
-
-    // A draggable piece: collider, EventTrigger, child 0 the hint hand.
-    static GameObject Piece(string name, GameObject parent, float x, float y, float w, float h)
-    {
-        var go = Add<EventTrigger>(Box(name, parent, x, y, w, h)).gameObject;
-        Make("hand", go);
-        return go;
-    }
-
-    GameObject Ends(GameObject root)
-    {
-        finger = Off("finger", root);
-        next = Off("next", root);
-        success = Off("success", root);
-        return root;
     }
 
     // Rubs (or stirs) back and forth around a point while the script still wants it.
@@ -115,11 +87,7 @@ public class WingKitchenTests : Host
         MoveTo(wings[1], plate.transform.position);
         Release(wings[1]);
         Assert.Equal(new Vector3(-180, -440, 0), wings[1].transform.position);
-        Assert.True(Played("success") && success.activeSelf);
-        Engine.Run(1.9f);
-        Assert.False(next.activeSelf);
-        Engine.Run(0.2f);
-        Assert.True(next.activeSelf);
+        Succeeds();
         NoErrors();
     }
 
@@ -232,9 +200,7 @@ public class WingKitchenTests : Host
             Assert.Equal("out_fried", Fried(held));
         }
         Assert.Null(handle.GetComponent<EventTrigger>());
-        Assert.True(Played("success") && success.activeSelf);
-        Engine.Run(2.1f);
-        Assert.True(next.activeSelf);
+        Succeeds();
         NoErrors();
     }
 
@@ -334,9 +300,7 @@ public class WingKitchenTests : Host
         Assert.True(spoon == null);
         Assert.Equal("eggsInBowl_6", mixed.GetComponent<Image>().sprite.name);
         Assert.False(bar.gameObject.activeSelf);
-        Assert.True(Played("success") && success.activeSelf);
-        Engine.Run(2.1f);
-        Assert.True(next.activeSelf);
+        Succeeds();
         NoErrors();
     }
 }

@@ -66,7 +66,7 @@ public class HotdogDone : MonoBehaviour
         objB.transform.localScale = Vector3.one;
         objB.AddComponent<RectTransform>();
         objB.AddComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Sprite/back_0" + obj.name.Split('_')[1]);
-        objB.GetComponent<RectTransform>().sizeDelta = objF.GetComponent<Image>().sprite.rect.size;
+        objB.GetComponent<RectTransform>().sizeDelta = objB.GetComponent<Image>().sprite.rect.size;
         objB.GetComponent<Image>().raycastTarget = false;
         salad[1] = objB;
 
