@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public void SetParent(Transform p) => SetParent(p, true);
 
-        public void SetParent(Transform p, bool worldPositionStays)
+        internal void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;

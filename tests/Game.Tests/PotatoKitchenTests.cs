@@ -60,7 +60,7 @@ public class PotatoKitchenTests : Host
             for (int n = 0; potato.state == WashPotato.inWater; n++)
             {
                 Assert.True(n < 1000, "the potato never got clean");
-                MoveTo(potato, at + (n % 2 == 0 ? d : -d), frames: 1);
+                MoveTo(potato, at + d * (n % 2 == 0 ? 1 : -1), frames: 1);
                 if (n == 200) Assert.InRange(dirts[i].color.a, 0.2f, 0.8f);
             }
             Assert.True(bars[i].value == 1 && dirts[i].color.a <= 0 && Played("wash"));
