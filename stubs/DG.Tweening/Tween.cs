@@ -141,8 +141,11 @@ namespace DG.Tweening
         public Sequence AppendInterval(float interval) { duration += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) => InsertCallback(duration, callback);
 
+        // A sequence that has started is locked, as in DOTween: a tween given to it then is refused (it does not play)
+        // and an error is logged.
         public Sequence Insert(float atPosition, Tween t)
         {
+            if (started) { t.Kill(); Engine.Errors.Add("a started sequence takes no more tweens"); return this; }
             DOTween.active.Remove(t);
             items.Add(new Item { at = atPosition, tween = t });
             duration = Math.Max(duration, atPosition + t.Duration);

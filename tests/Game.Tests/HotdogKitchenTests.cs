@@ -141,6 +141,8 @@ public class HotdogKitchenTests : Host
         Assert.True(Played("stove"));
         Assert.True(Played("oil_pouring"));
         Assert.Equal(Vector3.one, oil.transform.localScale);
+        Assert.Equal(new Vector3(300, -300, 0), bottle.transform.position);
+        Assert.Equal(Quaternion.Euler(0, 0, 0), bottle.transform.rotation);
 
         for (int n = 0; n < 2; n++)
         {

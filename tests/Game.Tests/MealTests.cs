@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -79,7 +80,10 @@ public class MealTests : Host
         Add<Image>(button.gameObject).sprite = a;
         root.SetActive(true);
 
-        printer.PrintScreenAndShow();
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { printer.PrintScreenAndShow(); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(new Vector2(1137, 640), frame.GetComponent<Image>().sprite.rect.size);
         Assert.Equal(new Vector2(1137, 640), frame.GetComponent<RectTransform>().sizeDelta);
         Assert.Equal(new Vector3(0.8f, 0.8f, 1), frame.transform.localScale);

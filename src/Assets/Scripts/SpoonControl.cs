@@ -70,6 +70,7 @@ public class SpoonControl : MonoBehaviour
         if (state != wait)
         {
             followMouse = true;
+            mouseOldPos = Input.mousePosition;
             seq.timeScale = 0;
             transform.GetChild(0).gameObject.SetActive(false);
             if (state == shouldDo)
@@ -118,6 +119,7 @@ public class SpoonControl : MonoBehaviour
     {
         if (other.name == "bowl")
         {
+            mouseOldPos = Input.mousePosition;
             if (state == shouldDo)
             {
                 state = inbowl;

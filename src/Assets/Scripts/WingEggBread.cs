@@ -110,6 +110,7 @@ public class WingEggBread : MonoBehaviour
             return;
         }
         followMouse = true;
+        mouseOldPos = Input.mousePosition;
         transform.GetChild(0).gameObject.SetActive(false);
         tween.Kill();
         StopCoroutine("PlayerTips");
@@ -141,6 +142,7 @@ public class WingEggBread : MonoBehaviour
         }
         else
         {
+            StopCoroutine("PlayerTips");
             StartCoroutine("PlayerTips");
         }
     }
@@ -149,6 +151,7 @@ public class WingEggBread : MonoBehaviour
     {
         if (other.name == "eggs_front" && state == shouldDo || state == shouldCoverEgg)
         {
+            mouseOldPos = Input.mousePosition;
             if (state == shouldDo)
             {
                 state = shouldCoverEgg;

@@ -9,6 +9,7 @@ public class NextBtnControl : MonoBehaviour {
         for(int i = 0; i < showAdsScene.Length; i++) {
             if (SceneManager.GetActiveScene().name.Equals(showAdsScene[i])) {
                 AdManager.instance.gamePause(1, showAdsScene[i]);
+                break;
             }
         }
         Sequence seq = DOTween.Sequence();

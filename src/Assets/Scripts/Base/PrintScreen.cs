@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,9 +7,11 @@ using UnityEngine.UI;
 public class PrintScreen : MonoBehaviour
 {
     [SerializeField] GameObject showImage;
+    Texture2D lastShot;
     public void PrintScreenAndShow() {
-        int width = int.Parse((640f * Screen.width / Screen.height).ToString().Split('.')[0]);
-        Texture2D TextureTemp = CaptureCamera(new Rect(0, 0, width, 640));
+        int width = int.Parse((640f * Screen.width / Screen.height).ToString(CultureInfo.InvariantCulture).Split('.')[0]);
+        Destroy(lastShot);
+        Texture2D TextureTemp = lastShot = CaptureCamera(new Rect(0, 0, width, 640));
         
         //根据贴图创建Sprite
         showImage.GetComponent<Image>().sprite =  Sprite.Create(TextureTemp, new Rect(0, 0, width, 640), Vector2.zero);

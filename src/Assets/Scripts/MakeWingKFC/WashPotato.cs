@@ -85,6 +85,7 @@ public class WashPotato : MonoBehaviour
         if (other.name == "water" && state == outWater)
         {
             AudioManager.instance.PlayLongClip("wash", true);
+            mouseOldPos = Input.mousePosition;
             state = inWater;
         }
 
@@ -96,6 +97,7 @@ public class WashPotato : MonoBehaviour
 
     public void OnButtonDown()
     {
+        mouseOldPos = Input.mousePosition;
         if (state == outWater && Input.GetMouseButton(0))
         {
             transform.SetParent(steps.transform);
@@ -161,7 +163,7 @@ public class WashPotato : MonoBehaviour
             transform.position = inWaterPos.transform.position;
             transform.GetChild(0).gameObject.SetActive(true);
             inWaterSpite.SetActive(true);
-            AudioManager.instance.PlayShortClip("button_down");
+            AudioManager.instance.PlayShortClip("button_up");
         }
     }
 

@@ -108,8 +108,8 @@ public class OilBottle : MonoBehaviour
         oilSeq.InsertCallback(4, () =>
         {
             AudioManager.instance.StopLongClip("oil_pouring");
-            oilSeq.Append(GetComponent<RectTransform>().DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.5f));
-            oilSeq.Append(GetComponent<RectTransform>().DOMove(oldPos, 0.5f));
+            GetComponent<RectTransform>().DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.5f);
+            GetComponent<RectTransform>().DOMove(oldPos, 0.5f).SetDelay(0.5f);
         });
 
         oilSeq.InsertCallback(5, () =>

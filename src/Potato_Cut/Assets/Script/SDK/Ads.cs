@@ -6,7 +6,7 @@ public class Ads : MonoBehaviour
     private static Ads instance;
     public static Ads getInstance()
     {
-        if (instance == null)
+        if ((object)instance == null)
         {
             instance = new Ads();
         }
