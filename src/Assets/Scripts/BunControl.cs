@@ -129,7 +129,7 @@ public class BunControl : MonoBehaviour
         }
 
         StartCoroutine("PlayerTipsKnife");
-        knife.GetComponent<KnifeControl>().state = 1;
+        knife.GetComponent<KnifeControl>().state = KnifeControl.shouldDo;
         knife.GetComponent<KnifeControl>().line_count = 15;
         knife.GetComponent<KnifeControl>().nowBun = this.transform.gameObject;
 

@@ -130,7 +130,7 @@ public class ClampControl : MonoBehaviour
         if(other.name == "plate" && isUsing)
         {
             nowWing.transform.SetParent(wings.transform);
-            nowWing.GetComponent<WingOil>().state = -1;
+            nowWing.GetComponent<WingOil>().state = WingOil.done;
             count++;
             isUsing = false;
         }
@@ -194,7 +194,7 @@ public class ClampControl : MonoBehaviour
             }
             for (int i = 0; i < wings.transform.childCount; i++)
             {
-                if (wings.transform.GetChild(i).GetComponent<WingOil>().state == 3)
+                if (wings.transform.GetChild(i).GetComponent<WingOil>().state == WingOil.fried_in_oil)
                 {
                     nowPointObj = wings.transform.GetChild(i).gameObject;
                     break;

@@ -41,7 +41,7 @@ public class CutStep : MonoBehaviour
             {
                 for(var i = 0; i < 3; i++)
                 {
-                    stepObjs[i].GetComponent<CutPotato>().state = 1;
+                    stepObjs[i].GetComponent<CutPotato>().state = CutPotato.inBasket;
                 }
                 origin = stepObjs[1];
                 target = board;
@@ -51,9 +51,9 @@ public class CutStep : MonoBehaviour
             for (var i = 0; i < potatos.transform.childCount; i++)
             {
                 if(potatos.transform.GetChild(i).childCount != 0)
-                if(potatos.transform.GetChild(i).GetChild(0).GetComponent<CutPotato>().state == 0)
+                if(potatos.transform.GetChild(i).GetChild(0).GetComponent<CutPotato>().state == CutPotato.wait)
                 {
-                    potatos.transform.GetChild(i).GetChild(0).GetComponent<CutPotato>().state = 1;
+                    potatos.transform.GetChild(i).GetChild(0).GetComponent<CutPotato>().state = CutPotato.inBasket;
                     origin = potatos.transform.GetChild(i).GetChild(0).gameObject;
                 }
             }

@@ -7,7 +7,7 @@ public class SaltControl : MonoBehaviour
     public const int wait = 0;
     public const int shouldDo = 1;
     public const int done = -1;
-    private int _state = 0;
+    private int _state = wait;
     public int state
     {
         get

@@ -13,7 +13,7 @@ public class SpoonControl : MonoBehaviour
     [SerializeField]
     private Slider sliderBar;
 
-    private int _state = 0;
+    private int _state = wait;
     public int state
     {
         get

@@ -29,7 +29,7 @@ public class WingEggBread : MonoBehaviour
     public  const int hadCoverEgg = 3;
     public  const int hadCoverBread = 4;
     public  const int done = -1;
-    private int _state = 0;
+    private int _state = wait;
     public int state
     {
         get

@@ -18,7 +18,7 @@ public class HotdogMixStep : MonoBehaviour
             }
             else
             {
-                stepObjs[count].GetComponent<HotdogBun>().state = 1;
+                stepObjs[count].GetComponent<HotdogBun>().state = HotdogBun.outTable;
             }
         }
     }

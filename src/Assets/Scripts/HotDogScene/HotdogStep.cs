@@ -28,7 +28,7 @@ public class HotdogStep : MonoBehaviour
                     stepObjs[1].GetComponent<OilBottle>().lockKey = true;
                     break;
                 case 2:
-                    stepObjs[2].GetComponent<HotdogClamp>().state = 1;
+                    stepObjs[2].GetComponent<HotdogClamp>().state = HotdogClamp.shouldDo;
                     break;
                 case 3:
                     StartCoroutine("FingerStay", stepObjs[0].transform.position);

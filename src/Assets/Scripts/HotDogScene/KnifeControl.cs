@@ -60,7 +60,7 @@ public class KnifeControl : MonoBehaviour
                 seq.Kill();
                 GetComponent<RectTransform>().localScale = Vector3.one;
                 shadow.gameObject.SetActive(true);
-                nowBun.GetComponent<BunControl>().state = done;
+                nowBun.GetComponent<BunControl>().state = BunControl.done;
             }
         }
     }

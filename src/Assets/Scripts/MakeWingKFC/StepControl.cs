@@ -14,7 +14,7 @@ public class StepControl : MonoBehaviour
 
     void Start()
     {
-        stepObjs[count].GetComponent<Egg>().state = 1;
+        stepObjs[count].GetComponent<Egg>().state = Egg.shouldDo;
         StartCoroutine("PlayerTips");
     }
 
@@ -22,7 +22,7 @@ public class StepControl : MonoBehaviour
     {
         if (other.name == "egg")
         {
-            other.GetComponent<Egg>().state = -1;
+            other.GetComponent<Egg>().state = Egg.done;
             if (count < 2)
             {
                 count++;
@@ -36,11 +36,11 @@ public class StepControl : MonoBehaviour
         }
         else if (other.name == "salt")
         {
-            other.GetComponent<SaltControl>().state = -1;
+            other.GetComponent<SaltControl>().state = SaltControl.done;
             count++;
             Invoke("StartNextSpoon", 3);
         }
-        else if (other.name == "spoon" && other.GetComponent<SpoonControl>().state == 1)
+        else if (other.name == "spoon" && other.GetComponent<SpoonControl>().state == SpoonControl.shouldDo)
         {
             StartCoroutine("PlayerTipsInBowl");
         }
@@ -48,17 +48,17 @@ public class StepControl : MonoBehaviour
 
     void StartNextEgg()
     {
-        stepObjs[count].GetComponent<Egg>().state = 1;
+        stepObjs[count].GetComponent<Egg>().state = Egg.shouldDo;
         StartCoroutine("PlayerTips");
     }
     void StartSalt()
     {
-        stepObjs[count].GetComponent<SaltControl>().state = 1;
+        stepObjs[count].GetComponent<SaltControl>().state = SaltControl.shouldDo;
         StartCoroutine("PlayerTips");
     }
     void StartNextSpoon()
     {
-        stepObjs[count].GetComponent<SpoonControl>().state = 1;
+        stepObjs[count].GetComponent<SpoonControl>().state = SpoonControl.shouldDo;
         StartCoroutine("PlayerTips");
     }
 

@@ -8,6 +8,6 @@ public class StepStart : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        startObj.GetComponent<BunControl>().state = 1;
+        startObj.GetComponent<BunControl>().state = BunControl.in_shelf;
     }
 }

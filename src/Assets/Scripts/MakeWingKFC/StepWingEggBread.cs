@@ -25,7 +25,7 @@ public class StepWingEggBread : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        stepObjs[count].GetComponent<WingEggBread>().state = 1;
+        stepObjs[count].GetComponent<WingEggBread>().state = WingEggBread.shouldDo;
     }
 
     public void AllDone()

@@ -23,7 +23,7 @@ public class WingOilStep : MonoBehaviour
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    stepObjs[i].GetComponent<WingOil>().state = 3;
+                    stepObjs[i].GetComponent<WingOil>().state = WingOil.fried_in_oil;
                 }
                 AudioManager.instance.PlayLongClip("frying", true);
                 oilMachine.GetComponent<OilMachine>().StartCoroutine("StartPops");
@@ -33,7 +33,7 @@ public class WingOilStep : MonoBehaviour
                 sequence.AppendCallback(delegate ()
                 {
                     slider.SetActive(false);
-                    stepObjs[count].GetComponent<ClampControl>().state = 1;
+                    stepObjs[count].GetComponent<ClampControl>().state = ClampControl.shouldDo;
                 });
             }
             if (_count == stepObjs.Length)
@@ -66,7 +66,7 @@ public class WingOilStep : MonoBehaviour
             GameObject chooseWing = null;
             for (int i = 0; i < 3; i++)
             {
-                if (stepObjs[i].GetComponent<WingOil>().state == 1)
+                if (stepObjs[i].GetComponent<WingOil>().state == WingOil.out_oil)
                 {
                     chooseWing = stepObjs[i];
                     break;
