@@ -56,7 +56,7 @@ public class HotdogDone : MonoBehaviour
         objF.transform.SetParent(front.transform);
         objF.transform.localPosition = Vector3.zero;
         objF.transform.localScale = Vector3.one;
-        objF.AddComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Sprite/front_0" + obj.name.Split('_')[1]);
+        objF.AddComponent<Image>().sprite = Resources.Load<Sprite>("Sprite/front_0" + obj.name.Split('_')[1]);
         objF.GetComponent<RectTransform>().sizeDelta = objF.GetComponent<Image>().sprite.rect.size;
         objF.GetComponent<Image>().raycastTarget = false;
         salad[0] = objF;
@@ -65,7 +65,7 @@ public class HotdogDone : MonoBehaviour
         objB.transform.localPosition = Vector3.zero;
         objB.transform.localScale = Vector3.one;
         objB.AddComponent<RectTransform>();
-        objB.AddComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Sprite/back_0" + obj.name.Split('_')[1]);
+        objB.AddComponent<Image>().sprite = Resources.Load<Sprite>("Sprite/back_0" + obj.name.Split('_')[1]);
         objB.GetComponent<RectTransform>().sizeDelta = objB.GetComponent<Image>().sprite.rect.size;
         objB.GetComponent<Image>().raycastTarget = false;
         salad[1] = objB;
@@ -86,7 +86,7 @@ public class HotdogDone : MonoBehaviour
         objC.transform.SetParent(mid.transform);
         objC.transform.localPosition = Vector3.zero;
         objC.transform.localScale = Vector3.one;
-        objC.AddComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Sprite/mid_1" + obj.name.Split('_')[1]);
+        objC.AddComponent<Image>().sprite = Resources.Load<Sprite>("Sprite/mid_1" + obj.name.Split('_')[1]);
         objC.GetComponent<RectTransform>().sizeDelta = objC.GetComponent<Image>().sprite.rect.size;
         objC.GetComponent<Image>().raycastTarget = false;
         cheeses.Add(objC);
@@ -105,7 +105,7 @@ public class HotdogDone : MonoBehaviour
         objS.transform.SetParent(mid.transform);
         objS.transform.localPosition = Vector3.zero;
         objS.transform.localScale = Vector3.one;
-        objS.AddComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Sprite/mid_2" + obj.name.Split('_')[1]);
+        objS.AddComponent<Image>().sprite = Resources.Load<Sprite>("Sprite/mid_2" + obj.name.Split('_')[1]);
         objS.GetComponent<RectTransform>().sizeDelta = objS.GetComponent<Image>().sprite.rect.size;
         objS.GetComponent<Image>().raycastTarget = false;
         sauces.Add(objS);

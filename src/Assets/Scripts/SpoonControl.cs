@@ -146,7 +146,7 @@ public class SpoonControl : MonoBehaviour
             mouseOldPos = Input.mousePosition;
             sliderBar.value = 1f - allDistance / 96f;
             int index = int.Parse(((100f - allDistance) / 16f).ToString(CultureInfo.InvariantCulture).Split('.')[0]);
-            eggInBowl.GetComponent<Image>().sprite =  Resources.Load<Sprite>(string.Concat("Sprite/eggsInBowl_", index.ToString()));
+            eggInBowl.GetComponent<Image>().sprite =  Resources.Load<Sprite>("Sprite/eggsInBowl_" + index);
             eggInBowl.GetComponent<RectTransform>().sizeDelta = eggInBowl.GetComponent<Image>().sprite.rect.size;
             if (index == 6)
             {

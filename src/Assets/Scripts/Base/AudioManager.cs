@@ -22,7 +22,7 @@ public class AudioManager : MonoBehaviour
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
     static void CreateOnStart()
     {
-        AudioManager manager = instance;
+        _ = instance;
     }
 
     AudioSource shortClipSource;

@@ -11,10 +11,10 @@ public class PrintScreen : MonoBehaviour
     public void PrintScreenAndShow() {
         int width = int.Parse((640f * Screen.width / Screen.height).ToString(CultureInfo.InvariantCulture).Split('.')[0]);
         Destroy(lastShot);
-        Texture2D TextureTemp = lastShot = CaptureCamera(new Rect(0, 0, width, 640));
+        lastShot = CaptureCamera(new Rect(0, 0, width, 640));
         
         //根据贴图创建Sprite
-        showImage.GetComponent<Image>().sprite =  Sprite.Create(TextureTemp, new Rect(0, 0, width, 640), Vector2.zero);
+        showImage.GetComponent<Image>().sprite =  Sprite.Create(lastShot, new Rect(0, 0, width, 640), Vector2.zero);
 	    showImage.GetComponent<RectTransform>().sizeDelta = showImage.GetComponent<Image>().sprite.rect.size;
         showImage.transform.localScale = new Vector3(0.8f, 0.8f, 1);
 

@@ -48,7 +48,6 @@ public class CutPotato : MonoBehaviour
             {
                 first_cut_lines.transform.GetChild(_line_count).gameObject.SetActive(true);
                 target = first_cut_lines.transform.GetChild(_line_count);
-                target = first_cut_lines.transform.GetChild(_line_count);
                 StartCoroutine("PlayerTips");
             }
             else if(_line_count < 4)
@@ -255,6 +254,5 @@ public class CutPotato : MonoBehaviour
         finger.SetActive(false);
         tween.Kill(false);
         StopCoroutine(tipName);
-        tween.Kill(false);
     }
 }
