@@ -218,18 +218,18 @@ public class BunControl : MonoBehaviour
     {
         while (true)
         {
-            GameObject nowPonintObj = null;
+            GameObject nowPointObj = null;
             for (int count = lines.Length - 1; count >= 0; count--)
             {
                 if (lines[count] != null)
                 {
-                    nowPonintObj = lines[count].gameObject;
+                    nowPointObj = lines[count].gameObject;
                     break;
                 }
             }
-            if (nowPonintObj != null)
+            if (nowPointObj != null)
             {
-                yield return new WaitForSeconds(MoveFingerToShowHowToDo(knife.transform.position, nowPonintObj.transform.position));
+                yield return new WaitForSeconds(MoveFingerToShowHowToDo(knife.transform.position, nowPointObj.transform.position));
             }
             yield return new WaitForSeconds(2);
         }

@@ -230,13 +230,13 @@ public class WingEggBread : MonoBehaviour
         tween.Kill();
         finger.GetComponent<RectTransform>().position = originPos;
         finger.SetActive(true);
-        float durantion = (Vector3.Distance(originPos, targetPos) / 20);
-        tween = finger.transform.DOMove(targetPos, durantion)
+        float duration = Vector3.Distance(originPos, targetPos) / 20;
+        tween = finger.transform.DOMove(targetPos, duration)
             .SetAutoKill()
             .OnKill(() =>
             {
                 finger.SetActive(false);
             });
-        return durantion;
+        return duration;
     }
 }

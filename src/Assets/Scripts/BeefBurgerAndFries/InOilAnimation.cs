@@ -3,16 +3,16 @@ using DG.Tweening;
 
 public class InOilAnimation : MonoBehaviour {
 
-    public Sequence wingOil;
+    public Sequence inOilSeq;
 	private void OnEnable() {
-        wingOil = DOTween.Sequence();
-        wingOil.SetDelay(Random.Range(0,0.3f));
-        wingOil.Append(gameObject.transform.DOBlendableLocalMoveBy(new Vector3(0,5,0),0.5f));
-        wingOil.Append(gameObject.transform.DOBlendableLocalMoveBy(new Vector3(0,-5,0),0.5f));
+        inOilSeq = DOTween.Sequence();
+        inOilSeq.SetDelay(Random.Range(0,0.3f));
+        inOilSeq.Append(gameObject.transform.DOBlendableLocalMoveBy(new Vector3(0,5,0),0.5f));
+        inOilSeq.Append(gameObject.transform.DOBlendableLocalMoveBy(new Vector3(0,-5,0),0.5f));
 
-        wingOil.Insert(Random.Range(0,0.3f),gameObject.transform.DOBlendableLocalMoveBy(new Vector3(3,0,0),0.5f));
-        wingOil.Insert(Random.Range(0.4f,0.6f),gameObject.transform.DOBlendableLocalMoveBy(new Vector3(-3,0,0),0.5f));
-        wingOil.SetLoops(-1);
+        inOilSeq.Insert(Random.Range(0,0.3f),gameObject.transform.DOBlendableLocalMoveBy(new Vector3(3,0,0),0.5f));
+        inOilSeq.Insert(Random.Range(0.4f,0.6f),gameObject.transform.DOBlendableLocalMoveBy(new Vector3(-3,0,0),0.5f));
+        inOilSeq.SetLoops(-1);
 	}
 
     void FixedUpdate() {

@@ -33,16 +33,16 @@ public class HotdogSausage : MonoBehaviour
         oldPos = transform.position;
     }
 
-    public Sequence sauageOil;
+    public Sequence sausageOil;
     public void DoInOilAnimation()
     {
-        sauageOil = DOTween.Sequence();
-        sauageOil.SetDelay(UnityEngine.Random.Range(0, 0.3f));
-        sauageOil.Append(transform.DOBlendableLocalMoveBy(new Vector3(0, 5, 0), 0.5f));
-        sauageOil.Append(transform.DOBlendableLocalMoveBy(new Vector3(0, -5, 0), 0.5f));
+        sausageOil = DOTween.Sequence();
+        sausageOil.SetDelay(UnityEngine.Random.Range(0, 0.3f));
+        sausageOil.Append(transform.DOBlendableLocalMoveBy(new Vector3(0, 5, 0), 0.5f));
+        sausageOil.Append(transform.DOBlendableLocalMoveBy(new Vector3(0, -5, 0), 0.5f));
 
-        sauageOil.Insert(UnityEngine.Random.Range(0, 0.3f), transform.DOBlendableLocalMoveBy(new Vector3(3, 0, 0), 0.5f));
-        sauageOil.Insert(UnityEngine.Random.Range(0.4f, 0.6f), transform.DOBlendableLocalMoveBy(new Vector3(-3, 0, 0), 0.5f));
-        sauageOil.SetLoops(-1);
+        sausageOil.Insert(UnityEngine.Random.Range(0, 0.3f), transform.DOBlendableLocalMoveBy(new Vector3(3, 0, 0), 0.5f));
+        sausageOil.Insert(UnityEngine.Random.Range(0.4f, 0.6f), transform.DOBlendableLocalMoveBy(new Vector3(-3, 0, 0), 0.5f));
+        sausageOil.SetLoops(-1);
     }
 }

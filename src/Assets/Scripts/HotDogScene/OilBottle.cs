@@ -73,7 +73,7 @@ public class OilBottle : MonoBehaviour
             lockKey = false;
             steps.GetComponent<HotdogStep>().StopCoroutine("PlayerTips");
             steps.GetComponent<HotdogStep>().tween.Kill();
-            SaltAnimation();
+            PourOilAnimation();
         }
     }
 
@@ -89,7 +89,7 @@ public class OilBottle : MonoBehaviour
         seq.SetLoops(-1);
     }
 
-    void SaltAnimation()
+    void PourOilAnimation()
     {
         transform.GetChild(1).localPosition = Vector3.zero;
         transform.GetChild(0).gameObject.SetActive(false);

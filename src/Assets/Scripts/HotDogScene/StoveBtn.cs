@@ -53,7 +53,7 @@ public class StoveBtn : MonoBehaviour
                 GetComponent<Image>().sprite = offImg;
                 for (int i = 0; i < sausages.transform.childCount; i++)
                 {
-                    sausages.transform.GetChild(i).GetComponent<HotdogSausage>().sauageOil.Kill();
+                    sausages.transform.GetChild(i).GetComponent<HotdogSausage>().sausageOil.Kill();
                 }
             }
             steps.GetComponent<HotdogStep>().count++;
