@@ -5,10 +5,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 13 (slice the buns), 14 (fry the sausages), 15 (assemble the hotdogs), 16 (toppings, carried to the end).
+// The hotdog kitchens: slice the buns, fry the sausages, assemble the hotdogs, toppings carried to the end.
 public class HotdogKitchenTests : Host
 {
-    // ---- 13: slice the buns ----
+    // ---- slice the buns ----
     [Fact]
     public void EachBunOpensOnTheBoardIsCutAlongItsFifteenLinesAndMovesAside()
     {
@@ -34,7 +34,7 @@ public class HotdogKitchenTests : Host
         Add<StepStart>(Make("steps", root), "startObj", buns[0].gameObject);
         root.SetActive(true);
         Engine.Frame();
-        Assert.Equal(new[] { 1, 0 }, buns.Select(b => b.state));
+        Assert.Equal(new[] { BunControl.in_shelf, BunControl.wait }, buns.Select(b => b.state));
 
         for (int i = 0; i < 2; i++)
         {
@@ -46,7 +46,7 @@ public class HotdogKitchenTests : Host
             Assert.InRange(Shown(), 1, 14);
             Engine.Run(1.5f);
             Assert.Equal(15, Shown());
-            Assert.Equal(1, knife.state);
+            Assert.Equal(KnifeControl.shouldDo, knife.state);
 
             Press(knife);
             MoveTo(knife, Vector3.zero, frames: 30);
@@ -67,7 +67,7 @@ public class HotdogKitchenTests : Host
         NoErrors();
     }
 
-    // ---- 14: fry the sausages ----
+    // ---- fry the sausages ----
     GameObject stoveGo, pan, oil, sausages, bar, handle;
     StoveBtn stove;
     OilBottle bottle;
@@ -193,7 +193,7 @@ public class HotdogKitchenTests : Host
         NoErrors();
     }
 
-    // ---- 15: assemble the hotdogs ----
+    // ---- assemble the hotdogs ----
     [Fact]
     public void EachBunOpensOnTheBoardTakesASausageAndGoesToThePlate()
     {
@@ -216,7 +216,7 @@ public class HotdogKitchenTests : Host
         Add<HotdogMixStep>(steps, "stepObjs", buns.Select(b => b.gameObject).ToArray(), "NextSceneBtn", next, "SuccessParticle", success);
         root.SetActive(true);
         Engine.Frame();
-        Assert.Equal(new[] { 1, 0 }, buns.Select(b => b.state));
+        Assert.Equal(new[] { HotdogBun.outTable, HotdogBun.wait }, buns.Select(b => b.state));
 
         for (int n = 0; n < 2; n++)
         {
@@ -240,7 +240,7 @@ public class HotdogKitchenTests : Host
         NoErrors();
     }
 
-    // ---- 16: toppings, carried to the end ----
+    // ---- toppings, carried to the end ----
     GameObject shown, rays, smoke;
 
     void EndScene(string name)

@@ -4,10 +4,10 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 10 (wash the potatoes), 11 (cut the potatoes), 12 (fry the fries).
+// The potato kitchens: wash the potatoes, cut the potatoes, fry the fries.
 public class PotatoKitchenTests : Host
 {
-    // ---- 10: wash the potatoes ----
+    // ---- wash the potatoes ----
     [Fact]
     public void WashingThreePotatoesBetweenTapOnAndOffShowsSuccess()
     {
@@ -79,7 +79,7 @@ public class PotatoKitchenTests : Host
         NoErrors();
     }
 
-    // ---- 11: cut the potatoes ----
+    // ---- cut the potatoes ----
     // A group of n children spaced along (dx, dy); a line (w, h given) carries a collider.
     static GameObject Row(string name, GameObject parent, int n, string child, float dx, float dy, float w = 0, float h = 0)
     {
@@ -179,7 +179,7 @@ public class PotatoKitchenTests : Host
         NoErrors();
     }
 
-    // ---- 12: fry the fries ----
+    // ---- fry the fries ----
     static GameObject[] Pops(GameObject m) =>
         Enumerable.Range(0, m.transform.childCount).Select(k => m.transform.GetChild(k).gameObject).Where(c => c.name == "oil_pop(Clone)").ToArray();
 

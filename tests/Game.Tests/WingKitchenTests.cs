@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 7 (coat the wings), 8 (fry the wings), 9 (mix the eggs).
+// The wing and egg kitchens: coat the wings, fry the wings, mix the eggs.
 public class WingKitchenTests : Host
 {
     static Image Img(string name, GameObject parent, float alpha = 1, Sprite sprite = null)
@@ -21,7 +21,7 @@ public class WingKitchenTests : Host
         for (int i = 0; i < strokes && more(); i++) MoveTo(script, at + new Vector3(i % 2 == 0 ? 100 : -100, 0, 0), frames: 4);
     }
 
-    // ---- 7: coat the wings ----
+    // ---- coat the wings ----
     Slider bar;
     GameObject bowlEgg, bread, plate;
 
@@ -57,32 +57,32 @@ public class WingKitchenTests : Host
         Vector3 egg = bowlEgg.transform.position;
         Press(wings[0]);
         MoveTo(wings[0], egg);
-        Assert.Equal(2, wings[0].state);
+        Assert.Equal(WingEggBread.shouldCoverEgg, wings[0].state);
         Assert.True(bar.gameObject.activeSelf);
         Rub(wings[0], egg, () => true, 10);
         Assert.InRange(bar.value, 0.1f, 0.9f);
         Assert.Equal(bar.value, Alpha(wings[0], 1));
         Assert.True(Played("spoon_mix"));
-        Rub(wings[0], egg, () => wings[0].state == 2);
-        Assert.Equal(3, wings[0].state);
+        Rub(wings[0], egg, () => wings[0].state == WingEggBread.shouldCoverEgg);
+        Assert.Equal(WingEggBread.hadCoverEgg, wings[0].state);
         Assert.Equal(1f, bar.value);
         Assert.Equal(1f, Alpha(wings[0], 1));
         Assert.False(bar.gameObject.activeSelf);
         MoveTo(wings[0], bread.transform.position);
-        Assert.Equal(4, wings[0].state);
+        Assert.Equal(WingEggBread.hadCoverBread, wings[0].state);
         Assert.Equal(1f, Alpha(wings[0], 2));
         Assert.True(Played("crumbs"));
         MoveTo(wings[0], plate.transform.position);
         Release(wings[0]);
-        Assert.Equal(-1, wings[0].state);
+        Assert.Equal(WingEggBread.done, wings[0].state);
         Assert.Equal(new Vector3(-180, -290, 0), wings[0].transform.position);
         Assert.Null(wings[0].GetComponent<EventTrigger>());
         Assert.True(wings[0].transform.GetChild(0).gameObject.activeSelf);
-        Assert.Equal(1, wings[1].state);
+        Assert.Equal(WingEggBread.shouldDo, wings[1].state);
 
         Press(wings[1]);
         MoveTo(wings[1], egg);
-        Rub(wings[1], egg, () => wings[1].state == 2);
+        Rub(wings[1], egg, () => wings[1].state == WingEggBread.shouldCoverEgg);
         MoveTo(wings[1], bread.transform.position);
         MoveTo(wings[1], plate.transform.position);
         Release(wings[1]);
@@ -100,7 +100,7 @@ public class WingKitchenTests : Host
         MoveTo(wings[1], egg);
         Release(wings[1]);
         Assert.Equal(new Vector3(100, -450, 0), wings[1].transform.position);
-        Assert.Equal(0, wings[1].state);
+        Assert.Equal(WingEggBread.wait, wings[1].state);
 
         Press(wings[0]);
         MoveTo(wings[0], new Vector3(300, 0, 0));
@@ -111,18 +111,18 @@ public class WingKitchenTests : Host
         MoveTo(wings[0], egg);
         Rub(wings[0], egg, () => true, 10);
         MoveTo(wings[0], bread.transform.position);
-        Assert.Equal(2, wings[0].state);
+        Assert.Equal(WingEggBread.shouldCoverEgg, wings[0].state);
         float rubbed = bar.value;
         Release(wings[0]);
         Assert.Equal(egg, wings[0].transform.position);
         Assert.Equal(rubbed, bar.value, 2);
         Press(wings[0]);
-        Rub(wings[0], egg, () => wings[0].state == 2);
-        Assert.Equal(3, wings[0].state);
+        Rub(wings[0], egg, () => wings[0].state == WingEggBread.shouldCoverEgg);
+        Assert.Equal(WingEggBread.hadCoverEgg, wings[0].state);
         NoErrors();
     }
 
-    // ---- 8: fry the wings ----
+    // ---- fry the wings ----
     GameObject machine, handle, wingPos;
     Slider slider;
     ClampControl clamp;
@@ -173,7 +173,7 @@ public class WingKitchenTests : Host
         foreach (var w in wings)
         {
             Drag(w, machine);
-            Assert.Equal(w == wings[2] ? 3 : 2, w.state);
+            Assert.Equal(w == wings[2] ? WingOil.fried_in_oil : WingOil.in_oil, w.state);
             Assert.Equal("in_oil", w.transform.GetChild(1).GetComponent<Image>().sprite.name);
         }
         Assert.True(Played("frying"));
@@ -186,16 +186,16 @@ public class WingKitchenTests : Host
         Assert.Contains(wings, w => Vector3.Distance(w.transform.position, w.inOilPos) > 0.1f);
         Engine.Run(5.1f);
         Assert.False(slider.gameObject.activeSelf);
-        Assert.Equal(1, clamp.state);
+        Assert.Equal(ClampControl.shouldDo, clamp.state);
 
         for (int n = 0; n < 3; n++)
         {
             Press(clamp, handle);
-            MoveTo(clamp, wings.First(w => w.state == 3).transform.position, handle);
+            MoveTo(clamp, wings.First(w => w.state == WingOil.fried_in_oil).transform.position, handle);
             var held = wings.Single(w => w.transform.parent == wingPos.transform);
             MoveTo(clamp, plate.transform.position, handle);
             Release(clamp, handle);
-            Assert.Equal(-1, held.state);
+            Assert.Equal(WingOil.done, held.state);
             Assert.Equal(onPlate[System.Array.IndexOf(wings, held)], held.transform.position);
             Assert.Equal("out_fried", Fried(held));
         }
@@ -226,14 +226,14 @@ public class WingKitchenTests : Host
         MoveTo(clamp, new Vector3(300, 200, 0), handle);
         Release(clamp, handle);
         Assert.Equal("wings", held.transform.parent.name);
-        Assert.Equal(3, held.state);
+        Assert.Equal(WingOil.fried_in_oil, held.state);
         Assert.Equal("in_fried", Fried(held));
         Engine.Run(0.5f);
         Assert.InRange(Vector3.Distance(held.transform.position, held.inOilPos), 0.1f, 12);
         NoErrors();
     }
 
-    // ---- 9: mix the eggs ----
+    // ---- mix the eggs ----
     [Fact]
     public void ThreeEggsCrackTheSaltShakesAndStirringMixesThem()
     {
@@ -266,31 +266,31 @@ public class WingKitchenTests : Host
         for (int i = 0; i < 3; i++)
         {
             var shell = eggs[i].transform.GetChild(1).GetComponent<Image>();
-            Assert.Equal(1, eggs[i].state);
+            Assert.Equal(Egg.shouldDo, eggs[i].state);
             Drag(eggs[i], bowl);
-            Assert.Equal(-1, eggs[i].state);
+            Assert.Equal(Egg.done, eggs[i].state);
             Assert.Equal("egg_1", shell.sprite.name);
             Engine.Run(0.9f);
             Assert.Equal("egg_4", shell.sprite.name);
             Engine.Run(0.4f);
             Assert.True(eggs[i] == null && liquids[i].activeSelf);
-            if (i < 2) Assert.Equal(0, eggs[i + 1].state);
+            if (i < 2) Assert.Equal(Egg.wait, eggs[i + 1].state);
             Engine.Run(1.7f);
         }
-        Assert.Equal(1, salt.state);
+        Assert.Equal(SaltControl.shouldDo, salt.state);
         Drag(salt, bowl);
-        Assert.Equal(-1, salt.state);
+        Assert.Equal(SaltControl.done, salt.state);
         Engine.Run(2.5f);
         Assert.True(Played("salt") && particle.activeSelf && salted.activeSelf);
         Assert.Equal(Vector3.one, salted.transform.localScale);
         Assert.Equal(new Vector3(200, 200, 0), saltGo.transform.position);
-        Assert.Equal(0, spoon.state);
+        Assert.Equal(SpoonControl.wait, spoon.state);
         Engine.Run(0.5f);
-        Assert.Equal(1, spoon.state);
+        Assert.Equal(SpoonControl.shouldDo, spoon.state);
 
         Press(spoon);
         MoveTo(spoon, bowl.transform.position);
-        Assert.Equal(2, spoon.state);
+        Assert.Equal(SpoonControl.inbowl, spoon.state);
         Assert.True(mixed.activeSelf && bar.gameObject.activeSelf);
         Assert.All(liquids.Append(salted), g => Assert.False(g.activeSelf));
         Rub(spoon, bowl.transform.position, () => true, 12);
